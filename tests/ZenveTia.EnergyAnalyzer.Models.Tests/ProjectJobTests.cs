@@ -206,6 +206,7 @@ namespace ZenveTia.EnergyAnalyzer.Models.Tests
             string path = CopyDataFile();
             var project = AnalyzerImportProject.CreateFormFilePath(path);
             AddH1C1(Design(project, "Design1"), out _, out _);
+            Stream(Design(project, "Design1"), "C1").AddDivideForUnCompeletd(new List<BranchViewModel> { new BranchViewModel { Name = "C1-1", Flow_Ratios = 1 } });
             project.Save();
             Assert.True(File.Exists(Path.Combine(Path.GetDirectoryName(path), "FourStreamsPrj.json")));
 
@@ -219,6 +220,15 @@ namespace ZenveTia.EnergyAnalyzer.Models.Tests
             Assert.Equal(250 - 1600 / 15.0, sheet.HeatExchangerResult.HotTout, 6);
             Assert.Same(Stream(design, "H1"), sheet.HeatExchangerNet.HotStream);
             Assert.Contains(sheet.HeatExchangerNet, Stream(design, "C1").EnergyStreamConnectors);
+
+            var divide = Stream(design, "C1").Divides.Single();
+            divide.ReSetBranches(new List<BranchViewModel>
+            {
+                new BranchViewModel { Name = "C1-1", Flow_Ratios = 0.3 },
+                new BranchViewModel { Name = "C1-2", Flow_Ratios = 0.7 }
+            });
+            Assert.Equal(2, divide.SubStreams.Count);
+            Assert.All(divide.SubStreams, b => Assert.Same(Stream(design, "C1"), b.Father));
 
             AnalyzerImportProject.CalculateInterface.DTMin_Calculate(scenario, 20, out _, out var summary, out _, out _, out _, out _, out _, out _);
             Assert.Equal(1150 * KW, summary.EnergyTarget_Heating, 6);

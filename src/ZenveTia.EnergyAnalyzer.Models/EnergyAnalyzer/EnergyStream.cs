@@ -515,6 +515,7 @@ namespace EnergyNet
                 }
             }
 
+            [Newtonsoft.Json.JsonProperty]
             private EnergyStream _father;
 
             public void AddSubStream(BranchViewModel branchVM)
