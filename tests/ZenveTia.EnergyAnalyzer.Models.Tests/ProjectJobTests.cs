@@ -49,6 +49,18 @@ namespace ZenveTia.EnergyAnalyzer.Models.Tests
         }
 
         [Fact]
+        public void OpensABaseCaseExchangerThatLacksATemperature()
+        {
+            string path = CopyDataFile();
+            File.WriteAllText(path, File.ReadAllText(path).Replace("\"HotExportTemp\": 80.0", "\"HotExportTemp\": null"));
+
+            var e100 = Design(AnalyzerImportProject.CreateFormFilePath(path), "SimulationBaseCase").WorkSheets[0];
+
+            Assert.Equal(80, e100.HeatExchangerResult.HotTout, 6);
+            Assert.False(e100.TiedHotTOut);
+        }
+
+        [Fact]
         public void CalculatesTargetsAtAnotherDTmin()
         {
             var scenario = Open().Scenarios[0];
@@ -121,6 +133,24 @@ namespace ZenveTia.EnergyAnalyzer.Models.Tests
         }
 
         [Fact]
+        public void RefusesAnExchangerOnAStreamThatIsNotThere()
+        {
+            var design = Design(Open(), "Design1");
+            var sheet = design.AddNewWorkSheet("E100", 180, 100, "C9", 1, 0, 250, "H1", 1);
+
+            AnalyzerImportProject.CalculateInterface.Calculate(design, sheet, WorkSheet.LastChangedTempSide.All, out bool ok, out string message);
+            Assert.False(ok);
+            Assert.Contains("C9", message);
+
+            sheet.ColdSideLiquid = "C1";
+            sheet.HotSideLiquid = "H9branch1_1";
+            AnalyzerImportProject.CalculateInterface.Calculate(design, sheet, WorkSheet.LastChangedTempSide.All, out ok, out message);
+            Assert.False(ok);
+            Assert.Contains("H9branch1_1", message);
+            Assert.Null(sheet.HeatExchangerResult);
+        }
+
+        [Fact]
         public void DeletesAHeatExchanger()
         {
             var design = Design(Open(), "SimulationBaseCase");
@@ -173,6 +203,24 @@ namespace ZenveTia.EnergyAnalyzer.Models.Tests
             Assert.Equal(200 - 0.4 * 20 * 160 / 25, sheet.HeatExchangerResult.HotTout, 6);
             Assert.Empty(branch.GetUnCompeletedDashList);
             Assert.NotEmpty(divide.SubStreams[1].GetUnCompeletedDashList);
+        }
+
+        [Fact]
+        public void BranchesEachUncompletedRegionOfAStreamInTurn()
+        {
+            var design = Design(Open(), "Design1");
+            var sheet = design.AddNewWorkSheet("E100", 120, 60, "C1", 1, 0, 250, "H1", 1);
+            sheet.TiedHotTIn = sheet.TiedColdTIn = sheet.TiedColdTOut = true;
+            sheet.HeatExchangerNet.ConnectTwoStreams(Stream(design, "H1"), Stream(design, "C1"));
+            AnalyzerImportProject.CalculateInterface.Calculate(design, sheet, WorkSheet.LastChangedTempSide.All, out bool ok, out string message);
+            var c1 = Stream(design, "C1");
+            var branches = new List<BranchViewModel> { new BranchViewModel { Name = "C1-1", Flow_Ratios = 1 } };
+
+            Assert.True(ok, message);
+            Assert.True(c1.AddDivideForUnCompeletd(branches));
+            Assert.True(c1.AddDivideForUnCompeletd(branches));
+            Assert.False(c1.AddDivideForUnCompeletd(branches));
+            Assert.Equal(new[] { 20.0, 120 }, c1.Divides.Select(d => d.TempIn));
         }
 
         [Fact]

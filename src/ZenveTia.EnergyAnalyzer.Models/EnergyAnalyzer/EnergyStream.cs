@@ -472,16 +472,16 @@ namespace EnergyNet
 
             List<StreamRange> unCompleteds = GetUnCompeletedDashList;
 
-            // 如果未完成区域数量和划分的子流数量相同，表示不需要添加分支
-            if (this.Divides.Count == unCompleteds.Count)
+            // 如果划分的子流数量不少于未完成区域数量，表示不需要添加分支
+            if (this.Divides.Count >= unCompleteds.Count)
             {
                 return false;
             }
 
             if (unCompleteds != null && unCompleteds.Count > 0)
             {
-                //找到第一个未完成的区域
-                var firstUnComleted = unCompleteds.First();
+                //找到第一个还没有分支的未完成区域
+                var firstUnComleted = unCompleteds[this.Divides.Count];
                 double? tempIn = firstUnComleted.StartTempRate.Temp;
                 double? tempMax = firstUnComleted.EndTempRate.Temp;
                 // 添加数据

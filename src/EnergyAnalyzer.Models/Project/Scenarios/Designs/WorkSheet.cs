@@ -72,10 +72,10 @@ namespace ZenveTia.EnergyAnalyzer.Models.Project.Scenarios.Designs
             HotExportTemp = father.HotExportTemp;
             HotImportTemp = father.HotImportTemp;
             HotSideLiquid = father.HotSideLiquid;
-            ColdStreamInRef = (double)father.ColdImportTemp;
-            ColdStreamOutRef = (double)father.ColdExportTemp;
-            HotStreamInRef = (double)father.HotImportTemp;
-            HotStreamOutRef = (double)father.HotExportTemp;
+            ColdStreamInRef = father.ColdImportTemp.GetValueOrDefault();
+            ColdStreamOutRef = father.ColdExportTemp.GetValueOrDefault();
+            HotStreamInRef = father.HotImportTemp.GetValueOrDefault();
+            HotStreamOutRef = father.HotExportTemp.GetValueOrDefault();
             Type = father.Type;
             string msg;
             Calculate(out msg, LastChangedTempSide.All);
@@ -229,22 +229,28 @@ namespace ZenveTia.EnergyAnalyzer.Models.Project.Scenarios.Designs
             }
 
 
-            if (coldSide == null)
+            if (coldSide == null && ColdSideLiquid.Contains("branch"))
             {
                 //judge the source stream
                 int tiIndex = ColdSideLiquid.IndexOf("branch");
                 string fatherName = ColdSideLiquid.Substring(0, tiIndex);
-                var fatherEq = _dataSource.Streams.Where(s => s.Name.Equals(fatherName)).First();
+                var fatherEq = _dataSource.Streams.Where(s => s.Name.Equals(fatherName)).FirstOrDefault();
                 coldSide = fatherEq;
             }
 
-            if (hotSide == null)
+            if (hotSide == null && HotSideLiquid.Contains("branch"))
             {
                 //judge the source stream
                 int tiIndex = HotSideLiquid.IndexOf("branch");
                 string fatherName = HotSideLiquid.Substring(0, tiIndex);
-                Stream fatherEq = _dataSource.Streams.Where(s => s.Name.Equals(fatherName)).First();
+                Stream fatherEq = _dataSource.Streams.Where(s => s.Name.Equals(fatherName)).FirstOrDefault();
                 hotSide = fatherEq;
+            }
+
+            if (coldSide == null || hotSide == null)
+            {
+                msg = "No stream or utility is named " + (coldSide == null ? ColdSideLiquid : HotSideLiquid) + ".";
+                return false;
             }
 
 
