@@ -53,21 +53,21 @@ namespace ZenveTia.EnergyAnalyzer.Models.Project
         /// <summary>
         /// 只创建数据
         /// </summary>
-        public Scenario(AnalyzerImportProject dataSource)
+        public Scenario(AnalyzerImportProject project)
         {
 
-            if (dataSource == null)
+            if (project == null)
                 return;
-            _dataSource = dataSource.ImportedData;
-            Data = new Models.Scenarios.Data(dataSource.ImportedData);
-            Targets = new Target(dataSource.ImportedData, Data);
-            RangeTargets = new RangeTarget(AnalyzerImportProject.CreateNewNetAlgorithm(dataSource.ImportedData));
-            DTMin = dataSource.ImportedData.PrjSetting.MinApproachHeat;
+            _dataSource = project.ImportedData;
+            Data = new Models.Scenarios.Data(project.ImportedData);
+            Targets = new Target(project.ImportedData, Data);
+            RangeTargets = new RangeTarget(AnalyzerImportProject.CreateNewNetAlgorithm(project.ImportedData));
+            DTMin = project.ImportedData.PrjSetting.MinApproachHeat;
 
             Designs = new List<Design>();
             
-            Designs.Add(Design.CreateInstanceWithOriginalDataSource(dataSource.ImportedData));
-            Designs.Add(new Design(dataSource.ImportedData) { Name = "Design1" });
+            Designs.Add(Design.CreateInstanceWithOriginalDataSource(project.ImportedData));
+            Designs.Add(new Design(project.ImportedData) { Name = "Design1" });
 
             foreach (var design in Designs)
             {
@@ -254,10 +254,10 @@ namespace ZenveTia.EnergyAnalyzer.Models.Project
         private void InitStreams(Design design)
         {
             design.EnergyStreams.Clear();
-            List<EnergyStream> coldStreams = new List<EnergyStream>();
+            List<EnergyStream> coldUtilities = new List<EnergyStream>();
             List<EnergyStream> hotStreams = new List<EnergyStream>();
-            List<EnergyStream> coldStreams3 = new List<EnergyStream>();
-            List<EnergyStream> hotStreams3 = new List<EnergyStream>();
+            List<EnergyStream> coldStreams = new List<EnergyStream>();
+            List<EnergyStream> hotUtilities = new List<EnergyStream>();
 
 
             foreach (ProcessStream item in Data.ProcessStreams)
@@ -274,7 +274,7 @@ namespace ZenveTia.EnergyAnalyzer.Models.Project
                 }
                 else
                 {
-                    coldStreams3.Add(new EnergyStream()
+                    coldStreams.Add(new EnergyStream()
                     {
                         In = item.InletT,
                         Out = item.OutletT,
@@ -283,36 +283,36 @@ namespace ZenveTia.EnergyAnalyzer.Models.Project
                     });
                 }
             }
-            foreach (UtilityStream item1 in Data.UtilityStreams)
+            foreach (UtilityStream utility in Data.UtilityStreams)
             {
-                if (item1.InletT > item1.OutletT)
+                if (utility.InletT > utility.OutletT)
                 {
-                    hotStreams3.Add(new EnergyStream()
+                    hotUtilities.Add(new EnergyStream()
                     {
                         isUtiStream = true,
-                        In = item1.InletT,
-                        Out = item1.OutletT,
-                        Name = item1.Name,
+                        In = utility.InletT,
+                        Out = utility.OutletT,
+                        Name = utility.Name,
                         StreamType = EnergyNet.EnumStreamType.Hot
                     });
                 }
                 else
                 {
-                    coldStreams.Add(new EnergyStream() {
+                    coldUtilities.Add(new EnergyStream() {
                         isUtiStream = true,
-                        In = item1.InletT,
-                        Out = item1.OutletT,
-                        Name = item1.Name,
+                        In = utility.InletT,
+                        Out = utility.OutletT,
+                        Name = utility.Name,
                         StreamType = EnergyNet.EnumStreamType.Cool
                     });
                 }
             }
 
-            coldStreams.Sort((a, b) => { return a.In.CompareTo(b.In); });
+            coldUtilities.Sort((a, b) => { return a.In.CompareTo(b.In); });
             hotStreams.Sort((a, b) => { return a.In.CompareTo(b.In); });
-            coldStreams3.Sort((a, b) => { return a.In.CompareTo(b.In); });
-            hotStreams3.Sort((a, b) => { return a.In.CompareTo(b.In); });
-            foreach (var coldStreamItem in coldStreams)
+            coldStreams.Sort((a, b) => { return a.In.CompareTo(b.In); });
+            hotUtilities.Sort((a, b) => { return a.In.CompareTo(b.In); });
+            foreach (var coldStreamItem in coldUtilities)
             {
                 coldStreamItem.AddCompletedRange(coldStreamItem.In, coldStreamItem.Out.Value);
                 design.EnergyStreams.Add(coldStreamItem);
@@ -322,11 +322,11 @@ namespace ZenveTia.EnergyAnalyzer.Models.Project
                 //热流不补
                 design.EnergyStreams.Add(hotStreamItem);
             }
-            foreach (var coldStreamItem in coldStreams3)
+            foreach (var coldStreamItem in coldStreams)
             {
                 design.EnergyStreams.Add(coldStreamItem);
             }
-            foreach (var hotStreamItem in hotStreams3)
+            foreach (var hotStreamItem in hotUtilities)
             {
                 hotStreamItem.AddCompletedRange(hotStreamItem.In, hotStreamItem.Out.Value);
                 design.EnergyStreams.Add(hotStreamItem);
