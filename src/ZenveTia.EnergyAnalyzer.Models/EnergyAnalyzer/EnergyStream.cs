@@ -34,10 +34,10 @@ namespace EnergyNet
                 //返回没有完全比较的流范围
                 if (this.isSubStream == true)
                 {
-                    List<StreamRange> temp = new List<StreamRange>();
+                    List<StreamRange> unCompletedRanges = new List<StreamRange>();
                     if (this.CompletedExchangeTempRange.Count == 0)
                     {
-                        temp.Add(new StreamRange()
+                        unCompletedRanges.Add(new StreamRange()
                         {
                             StartTempRate = new StreamRange.TempWithGraphRate() { Temp = In, Rate = 0 },
                             EndTempRate = new StreamRange.TempWithGraphRate() { Temp = Out, Rate = 1 }
@@ -47,7 +47,7 @@ namespace EnergyNet
                     {
                         for (int i = 0; i < this.CompletedExchangeTempRange.Count - 1; i++)
                         {
-                            temp.Add(new StreamRange()
+                            unCompletedRanges.Add(new StreamRange()
                             {
                                 StartTempRate = new StreamRange.TempWithGraphRate()
                                 {
@@ -63,7 +63,7 @@ namespace EnergyNet
                         }
                         if (this.CompletedExchangeTempRange.First().StartTempRate.Rate != 0)
                         {
-                            temp.Add(new StreamRange()
+                            unCompletedRanges.Add(new StreamRange()
                             {
                                 StartTempRate = new StreamRange.TempWithGraphRate() { Temp = In, Rate = 0 },
                                 EndTempRate = new StreamRange.TempWithGraphRate()
@@ -76,7 +76,7 @@ namespace EnergyNet
 
                         if (this.CompletedExchangeTempRange.Last().EndTempRate.Rate != 1)
                         {
-                            temp.Add(new StreamRange()
+                            unCompletedRanges.Add(new StreamRange()
                             {
                                 StartTempRate = new StreamRange.TempWithGraphRate()
                                 {
@@ -91,20 +91,18 @@ namespace EnergyNet
                     }
                     if (this.StreamType.Equals(EnumStreamType.Hot))
                     {
-                        temp.Sort((a, b) => { return ((double)b.StartTempRate.Temp).CompareTo((double)(a.StartTempRate.Temp)); });
+                        unCompletedRanges.Sort((a, b) => { return ((double)b.StartTempRate.Temp).CompareTo((double)(a.StartTempRate.Temp)); });
                     }
                     else
                     {
-                        temp.Sort((a, b) => { return ((double)(a.StartTempRate.Temp)).CompareTo((double)(b.StartTempRate.Temp)); });
+                        unCompletedRanges.Sort((a, b) => { return ((double)(a.StartTempRate.Temp)).CompareTo((double)(b.StartTempRate.Temp)); });
                     }
-                    return temp;
+                    return unCompletedRanges;
                 }
                 else
                 {
 
-                    List<List<StreamRange>> temps = RecalculateRateInEqualRatio(CompletedExchangeTempRange);
-
-                    return temps[1];
+                    return RecalculateRateInEqualRatio(CompletedExchangeTempRange)[1];
 
                 }
             }
@@ -232,7 +230,7 @@ namespace EnergyNet
             }
 
             double? totalInOutRange = this.Out - this.In;
-            List<StreamRange> newCompltedRange = new List<StreamRange>();
+            List<StreamRange> newCompletedRange = new List<StreamRange>();
             foreach (StreamRange completedRange in this.CompletedExchangeTempRange)
             {
                 if (EnumStreamType.Hot.Equals(this.StreamType))
@@ -242,16 +240,16 @@ namespace EnergyNet
                         //被排除范围包含
                         if (Math.Abs(TempIn - (double)completedRange.StartTempRate.Temp) > 0.0001)
                         {
-                            newCompltedRange.Add(new StreamRange() { StartTempRate = completedRange.StartTempRate, EndTempRate = new StreamRange.TempWithGraphRate() { Temp = TempIn } });
+                            newCompletedRange.Add(new StreamRange() { StartTempRate = completedRange.StartTempRate, EndTempRate = new StreamRange.TempWithGraphRate() { Temp = TempIn } });
                         }
                         if (Math.Abs(TempOut - (double)completedRange.EndTempRate.Temp) > 0.0001)
                         {
-                            newCompltedRange.Add(new StreamRange() { StartTempRate = new StreamRange.TempWithGraphRate() { Temp = TempOut }, EndTempRate = completedRange.EndTempRate });
+                            newCompletedRange.Add(new StreamRange() { StartTempRate = new StreamRange.TempWithGraphRate() { Temp = TempOut }, EndTempRate = completedRange.EndTempRate });
                         }
                     }
                     else
                     {
-                        newCompltedRange.Add(completedRange);
+                        newCompletedRange.Add(completedRange);
                     }
                 }
                 else
@@ -261,21 +259,21 @@ namespace EnergyNet
                         //被排除范围包含
                         if (Math.Abs(TempIn - (double)completedRange.StartTempRate.Temp) > 0.0001)
                         {
-                            newCompltedRange.Add(new StreamRange() { StartTempRate = completedRange.StartTempRate, EndTempRate = new StreamRange.TempWithGraphRate() { Temp = TempIn } });
+                            newCompletedRange.Add(new StreamRange() { StartTempRate = completedRange.StartTempRate, EndTempRate = new StreamRange.TempWithGraphRate() { Temp = TempIn } });
                         }
                         if (Math.Abs(TempOut - (double)completedRange.EndTempRate.Temp) > 0.0001)
                         {
-                            newCompltedRange.Add(new StreamRange() { StartTempRate = new StreamRange.TempWithGraphRate() { Temp = TempOut }, EndTempRate = completedRange.EndTempRate });
+                            newCompletedRange.Add(new StreamRange() { StartTempRate = new StreamRange.TempWithGraphRate() { Temp = TempOut }, EndTempRate = completedRange.EndTempRate });
                         }
                     }
                     else
                     {
-                        newCompltedRange.Add(completedRange);
+                        newCompletedRange.Add(completedRange);
                     }
                 }
             }
 
-            this.CompletedExchangeTempRange = newCompltedRange;
+            this.CompletedExchangeTempRange = newCompletedRange;
             if (StreamType.Equals(EnumStreamType.Hot))
             {
                 this.CompletedExchangeTempRange.Sort((a, b) => { return ((double)b.StartTempRate.Temp).CompareTo((double)(a.StartTempRate.Temp)); });
@@ -359,8 +357,8 @@ namespace EnergyNet
                     results.Sort((a, b) => { return ((double)(a.StartTempRate.Temp)).CompareTo((double)(b.StartTempRate.Temp)); });
                 }
             }
-            int checkCOunt = results.Count * 2 - 1;
-            float rate = 1f / checkCOunt;
+            int checkCount = results.Count * 2 - 1;
+            float rate = 1f / checkCount;
             for (int i = 0; i < results.Count; i++)
             {
                 results[i].StartTempRate.Rate = (i * 2 * rate);
@@ -481,9 +479,9 @@ namespace EnergyNet
             if (unCompleteds != null && unCompleteds.Count > 0)
             {
                 //找到第一个还没有分支的未完成区域
-                var firstUnComleted = unCompleteds[this.Divides.Count];
-                double? tempIn = firstUnComleted.StartTempRate.Temp;
-                double? tempMax = firstUnComleted.EndTempRate.Temp;
+                var firstUnCompleted = unCompleteds[this.Divides.Count];
+                double? tempIn = firstUnCompleted.StartTempRate.Temp;
+                double? tempMax = firstUnCompleted.EndTempRate.Temp;
                 // 添加数据
                 this.Divides.Add(new EnergyStream.DividedStream(this, (double)tempIn, tempMax, streamRates));
             }

@@ -27,7 +27,7 @@ namespace ZenveTia.EnergyAnalyzer.Models.Project.Scenarios
         public Design(AnalysisImportDataSource dataSource)
         {
             _DataSource = dataSource;
-            inititalWithOutWorkSheet();
+            initWithoutWorkSheet();
         }
 
         public static Design CreateInstanceWithOriginalDataSource(AnalysisImportDataSource dataSource)
@@ -38,7 +38,7 @@ namespace ZenveTia.EnergyAnalyzer.Models.Project.Scenarios
         }
         public bool StreamAndHeatChangerInited = false;
 
-        private void inititalWithOutWorkSheet()
+        private void initWithoutWorkSheet()
         {
             WorkSheets = new List<WorkSheet>();
             RefreshData();
@@ -127,7 +127,7 @@ namespace ZenveTia.EnergyAnalyzer.Models.Project.Scenarios
         }
 
         public WorkSheet AddNewWorkSheet(string Name, double coldExportTempRef, double coldImportTempRef, string coldSideLiquidName, double coldSplit,
-            double hotExportTempRef, double hotImportTempRef, string hotoldSideLiquidName, double hotSplit)
+            double hotExportTempRef, double hotImportTempRef, string hotSideLiquidName, double hotSplit)
         {
             var newSheet = new WorkSheet(_DataSource)
             {
@@ -138,7 +138,7 @@ namespace ZenveTia.EnergyAnalyzer.Models.Project.Scenarios
                 ColdStreamSplit = coldSplit,
                 HotExportTemp = null,
                 HotImportTemp = null,
-                HotSideLiquid = hotoldSideLiquidName,
+                HotSideLiquid = hotSideLiquidName,
                 HotStreamSplit = hotSplit,
                 HotStreamInRef = hotImportTempRef,
                 HotStreamOutRef = hotExportTempRef,
@@ -167,13 +167,13 @@ namespace ZenveTia.EnergyAnalyzer.Models.Project.Scenarios
 
         public string GetNewHeatExchangerName(int index = 100)
         {
-            string newHeatExcgerName = "E" + index.ToString();
-            if (WorkSheets.Where(w => w.HeatExchanger == newHeatExcgerName).Count() > 0)
+            string newHeatExchangerName = "E" + index.ToString();
+            if (WorkSheets.Where(w => w.HeatExchanger == newHeatExchangerName).Count() > 0)
             {
                 index++;
-                newHeatExcgerName = GetNewHeatExchangerName(index);
+                newHeatExchangerName = GetNewHeatExchangerName(index);
             }
-            return newHeatExcgerName;
+            return newHeatExchangerName;
         }
 
         public void AddWorkSheetWithRefreshEvent(WorkSheet newWorkSheet)

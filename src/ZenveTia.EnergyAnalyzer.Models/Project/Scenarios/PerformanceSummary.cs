@@ -17,9 +17,9 @@ namespace ZenveTia.EnergyAnalyzer.Models.Project.Scenarios.Designs
             }
             AnalyzerImportProject.SetHeatExchangerNetAlgorithm(dataSource);
             var heatingWs = design.WorkSheets.Where(h => h.HeatExchangerResult.Heating > 0);
-            var coldingWs = design.WorkSheets.Where(h => h.HeatExchangerResult.Cooling > 0);
+            var coolingWs = design.WorkSheets.Where(h => h.HeatExchangerResult.Cooling > 0);
             CostIndexesHeating = heatingWs.Sum(h => h.HeatExchangerResult.OperatingCostIndex);
-            CostIndexesCooling = coldingWs.Sum(h => h.HeatExchangerResult.OperatingCostIndex);
+            CostIndexesCooling = coolingWs.Sum(h => h.HeatExchangerResult.OperatingCostIndex);
             CostIndexesOperating = CostIndexesHeating + CostIndexesCooling;
             CostIndexesCapital = design.WorkSheets.Sum(h => h.HeatExchangerResult.CapitalCost);
             CostIndexesTotalCost = design.WorkSheets.Sum(h => h.HeatExchangerResult.TotalCostIndex);

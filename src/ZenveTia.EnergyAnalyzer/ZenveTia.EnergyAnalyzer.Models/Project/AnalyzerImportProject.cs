@@ -117,7 +117,7 @@ namespace ZenveTia.EnergyAnalyzer.Models.Project
         }
         public static HeatExchangerNetAlgorithm.HeatExchangerNetAlgorithm CreateNewNetAlgorithm(AnalysisImportDataSource dataSource)
         {
-            HeatExchangerNetAlgorithm.HeatExchangerNetAlgorithm heatExchanger =
+            HeatExchangerNetAlgorithm.HeatExchangerNetAlgorithm algorithm =
                 new ZenveTia.HeatExchangerNetAlgorithm.HeatExchangerNetAlgorithm(dataSource.Streams, dataSource.Utilities,
                 dataSource.PrjSetting.MinApproachHeat, dataSource.PrjSetting.MaxAreaForEachSheel, 
                 new double[3] { dataSource.PrjSetting.HeatExchangeCost[0].A , dataSource.PrjSetting.HeatExchangeCost[0].B, dataSource.PrjSetting.HeatExchangeCost[0].C },
@@ -125,8 +125,8 @@ namespace ZenveTia.EnergyAnalyzer.Models.Project
                 dataSource.PrjSetting.RateOfReturn, dataSource.PrjSetting.FactoryServiceLife,
                 dataSource.PrjSetting.CostAnnualizedFactor,
                 dataSource.PrjSetting.OperrationTimePerYear);
-            heatExchanger.Calculate();
-            return heatExchanger;
+            algorithm.Calculate();
+            return algorithm;
         }
 
         /// <summary>
@@ -183,14 +183,14 @@ namespace ZenveTia.EnergyAnalyzer.Models.Project
         {
             if (!File.Exists(fileName))
             {
-                string filePath1 = Path.Combine(Environment.CurrentDirectory, "DataSource", Path.GetFileName(fileName));
-                if (!File.Exists(filePath1))
+                string dataSourceFilePath = Path.Combine(Environment.CurrentDirectory, "DataSource", Path.GetFileName(fileName));
+                if (!File.Exists(dataSourceFilePath))
                 {
                     return fileName;
                 }
                 else
                 {
-                    return filePath1;
+                    return dataSourceFilePath;
                 }
             }
             else

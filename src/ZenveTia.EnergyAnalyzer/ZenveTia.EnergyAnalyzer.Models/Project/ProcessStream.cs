@@ -40,8 +40,8 @@ namespace ZenveTia.EnergyAnalyzer.Models.Project.ScenarioSub.Data
         public void ReCalcEnthalpyWhileInOutTempChanged()
         {
             //流量和比热容设置数据改变，会触发相关联的热焓值改变
-            double detalTemp = Math.Abs(InletT - OutletT);
-            Enthalpy = detalTemp * MCp;
+            double deltaTemp = Math.Abs(InletT - OutletT);
+            Enthalpy = deltaTemp * MCp;
         }
         public void ReCalcMCpWhileEnthalpyChanged()
         {

@@ -23,9 +23,9 @@ namespace ZenveTia.EnergyAnalyzer.Models.Project.Scenarios.Targets
             CostIndexTargets_Capital = henAl.CapitalCost;
             CostIndexTargets_Operating = henAl.OperatingCost;
             CostIndexTargets_TotalAnnual = henAl.TotalAnnualCost;
-            var deltaTmin = henAl.DTmin / 2;
-            PinchTemp_Hot = new double[] { henAl.PinchTemp + deltaTmin };
-            PinchTemp_Cold = new double[] { henAl.PinchTemp - deltaTmin };
+            var halfDTmin = henAl.DTmin / 2;
+            PinchTemp_Hot = new double[] { henAl.PinchTemp + halfDTmin };
+            PinchTemp_Cold = new double[] { henAl.PinchTemp - halfDTmin };
 
         }
 
