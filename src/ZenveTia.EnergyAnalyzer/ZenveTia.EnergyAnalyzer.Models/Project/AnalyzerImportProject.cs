@@ -79,14 +79,13 @@ namespace ZenveTia.EnergyAnalyzer.Models.Project
         }
         public void InitWithImpData()
         {
-            var filePath = DataSourcePath;
-            if (!string.IsNullOrEmpty(filePath))
+            if (!string.IsNullOrEmpty(DataSourcePath))
             {
                 if (ImportedData == null)
                 {
                     try
                     {
-                    ImportedData = JsonConvert.DeserializeObject<ZenvetiaAtlas.Global.EnergyAnaly.Model.AnalysisImportDataSource>(System.IO.File.ReadAllText(filePath));
+                    ImportedData = JsonConvert.DeserializeObject<ZenvetiaAtlas.Global.EnergyAnaly.Model.AnalysisImportDataSource>(System.IO.File.ReadAllText(DataSourcePath));
 
                     }
                     catch(Exception e)
@@ -95,8 +94,7 @@ namespace ZenveTia.EnergyAnalyzer.Models.Project
                     }
                 }
                 SetHeatExchangerNetAlgorithm(ImportedData);
-                var scenario1 = new Scenario(this);
-                Scenarios.Add(scenario1);
+                Scenarios.Add(new Scenario(this));
             }
         }
         public static void SetHeatExchangerNetAlgorithm(ZenvetiaAtlas.Global.EnergyAnaly.Model.AnalysisImportDataSource dataSource)
@@ -149,9 +147,7 @@ namespace ZenveTia.EnergyAnalyzer.Models.Project
         }
         public static string GetPrjSavePath(string oripath)
         {
-            string path = oripath;
-            path = Path.Combine(Path.GetDirectoryName(path), Path.GetFileNameWithoutExtension(path) + "Prj" + Path.GetExtension(path));
-            return path;
+            return Path.Combine(Path.GetDirectoryName(oripath), Path.GetFileNameWithoutExtension(oripath) + "Prj" + Path.GetExtension(oripath));
         }
 
         /// <summary>

@@ -45,9 +45,7 @@ namespace ZenveTia.EnergyAnalyzer.Models.Project.ScenarioSub.Data
         }
         public void ReCalcMCpWhileEnthalpyChanged()
         {
-            double inletT = InletT;
-            double outletT = OutletT;
-            if (inletT == outletT)
+            if (InletT == OutletT)
             {
                 throw new Exception("进出口温度相等无法计算MCp");
             }

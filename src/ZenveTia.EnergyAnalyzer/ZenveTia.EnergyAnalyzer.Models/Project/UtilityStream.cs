@@ -21,7 +21,7 @@ namespace ZenveTia.EnergyAnalyzer.Models.Project.ScenarioSub.Data
             get {
                 if (Enthalpy.HasValue)
                 {
-                    return CostIndex * (double)Enthalpy.Value / 3600.0;
+                    return CostIndex * Enthalpy.Value / 3600.0;
                 }
                 return 0;
             }

@@ -232,19 +232,15 @@ namespace ZenveTia.EnergyAnalyzer.Models.Project.Scenarios.Designs
             if (coldSide == null && ColdSideLiquid.Contains("branch"))
             {
                 //judge the source stream
-                int tiIndex = ColdSideLiquid.IndexOf("branch");
-                string fatherName = ColdSideLiquid.Substring(0, tiIndex);
-                var fatherEq = _dataSource.Streams.Where(s => s.Name.Equals(fatherName)).FirstOrDefault();
-                coldSide = fatherEq;
+                string fatherName = ColdSideLiquid.Substring(0, ColdSideLiquid.IndexOf("branch"));
+                coldSide = _dataSource.Streams.Where(s => s.Name.Equals(fatherName)).FirstOrDefault();
             }
 
             if (hotSide == null && HotSideLiquid.Contains("branch"))
             {
                 //judge the source stream
-                int tiIndex = HotSideLiquid.IndexOf("branch");
-                string fatherName = HotSideLiquid.Substring(0, tiIndex);
-                Stream fatherEq = _dataSource.Streams.Where(s => s.Name.Equals(fatherName)).FirstOrDefault();
-                hotSide = fatherEq;
+                string fatherName = HotSideLiquid.Substring(0, HotSideLiquid.IndexOf("branch"));
+                hotSide = _dataSource.Streams.Where(s => s.Name.Equals(fatherName)).FirstOrDefault();
             }
 
             if (coldSide == null || hotSide == null)
