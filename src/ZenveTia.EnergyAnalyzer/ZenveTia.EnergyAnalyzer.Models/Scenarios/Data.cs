@@ -76,7 +76,7 @@ namespace ZenveTia.EnergyAnalyzer.Models.Scenarios
             {
                 double inletT = item.InletT.FirstOrDefault();
                 double outletT = item.OutletT.FirstOrDefault();
-                //step2 ：计算目标流量
+                //计算目标流量
                 double ep = item.EffectiveCp.FirstOrDefault();
                 double enthalpy = item.Enthlapy.FirstOrDefault();
 
