@@ -476,19 +476,12 @@ namespace EnergyNet
                 return false;
             }
 
-            if (unCompleteds != null && unCompleteds.Count > 0)
-            {
-                //找到第一个还没有分支的未完成区域
-                var firstUnCompleted = unCompleteds[this.Divides.Count];
-                double? tempIn = firstUnCompleted.StartTempRate.Temp;
-                double? tempMax = firstUnCompleted.EndTempRate.Temp;
-                // 添加数据
-                this.Divides.Add(new EnergyStream.DividedStream(this, (double)tempIn, tempMax, streamRates));
-            }
-            else
-            {
-                return false;
-            }
+            //找到第一个还没有分支的未完成区域
+            var firstUnCompleted = unCompleteds[this.Divides.Count];
+            double? tempIn = firstUnCompleted.StartTempRate.Temp;
+            double? tempMax = firstUnCompleted.EndTempRate.Temp;
+            // 添加数据
+            this.Divides.Add(new EnergyStream.DividedStream(this, (double)tempIn, tempMax, streamRates));
 
             return true;
         }
